@@ -22,7 +22,7 @@ public class MineClearer : MonoBehaviour
     private void Start()
     {
         Instance = this;
-        OptionsPath = Application.persistentDataPath + "\\options.txt";
+        OptionsPath = Path.Combine(Application.persistentDataPath, "options.txt");
 
         LoadSettings();
 

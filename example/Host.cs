@@ -34,6 +34,11 @@ public class Host
         {
             if (host.Command(line))
             {
+                if (Application.QuitCalled)
+                {
+                    return;
+                }
+
                 Console.WriteLine(host.Draw());
             }
         }

@@ -112,6 +112,12 @@ public class MineClearer : MonoBehaviour
         // Settings are reread here, so edits to the options file take effect on restart.
         LoadSettings();
 
+        if(GameData.NumberOfMines > (GameData.MapScale * GameData.MapScale))
+        {
+            Application.Quit();
+            return;
+        }
+
         Cells = new Tile[GameData.MapScale, GameData.MapScale];
 
         Screen.SetResolution(GameData.MapScale * 16, GameData.MapScale * 16, FullScreenMode.Windowed);

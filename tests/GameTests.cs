@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -127,6 +128,11 @@ public class GameTests : IDisposable
 
         Assert.Equal(Rows(4, '#'), Board(host));
         Assert.Equal(2, Mines(host));
+
+        // More mines than cells must quit, as at start, and not hang placing mines.
+        File.WriteAllText(Path.Combine(folder, "options.txt"), "MapScale:2\nMineCount:5");
+        Assert.True(Task.Run(() => host.Command("r")).Wait(TimeSpan.FromSeconds(10)));
+        Assert.True(Application.QuitCalled);
     }
 
     [Fact]

@@ -91,7 +91,7 @@ public class MineClearer : MonoBehaviour
 
     public bool IsTileInMap(short x, short y)
     {
-        return x >= 0 && x <= (GameData.MapScale - 1) && y >= 0 && y <= (GameData.MapScale - 1) ? true : false;
+        return x >= 0 && x <= (GameData.MapScale - 1) && y >= 0 && y <= (GameData.MapScale - 1);
     }
 
     private void RestartGame()

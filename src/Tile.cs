@@ -45,7 +45,7 @@ public class Tile
 
     private void UpdateTile()
     {
-        SpriteRenderer.sprite = MineClearer.Instance.Textures[(int)ActiveTexture];
+        SpriteRenderer.sprite = MineClearer.Instance.Textures[ActiveTexture];
     }
 
     public void ClickTile()
@@ -139,7 +139,7 @@ public class Tile
 
     public bool IsTileInMap(short x, short y)
     {
-        return x >= 0 && x <= (GameData.MapScale - 1) && y >= 0 && y <= (GameData.MapScale - 1) ? true : false;
+        return x >= 0 && x <= (GameData.MapScale - 1) && y >= 0 && y <= (GameData.MapScale - 1);
     }
     /// <summary>
     /// Index 0 to 7 walks clockwise from Up; any other index, or a position off the grid, gives
